@@ -30,10 +30,17 @@ namespace db_maintenance
 					// At end of stream e.Data is null, which prints an empty line.
 					Console.WriteLine(e.Data);
 				});
+				upgrader.ErrorDataReceived += new DataReceivedEventHandler((sender, e) =>
+				{
+					Console.WriteLine(e.Data);
+				});
 				upgrader.BeginOutputReadLine();
+				upgrader.BeginErrorReadLine();
 				// The check and optimize step starts only after mysql_upgrade has exited, so it
 				// runs against already upgraded system tables.
 				upgrader.WaitForExit();
+				if (upgrader.ExitCode != 0)
+					throw new Exception("mysql_upgrade.exe: Exit-Code " + upgrader.ExitCode);
 				Console.WriteLine("Upgrade durchgeführt.\n");
 
 				Console.WriteLine("Überprüfen und Optimieren... \n");
@@ -55,14 +62,22 @@ namespace db_maintenance
 					Console.WriteLine(e.Data);
 				});
 				
+				optimizer.ErrorDataReceived += new DataReceivedEventHandler((sender, e) =>
+				{
+					Console.WriteLine(e.Data);
+				});
 				optimizer.BeginOutputReadLine();
+				optimizer.BeginErrorReadLine();
 				optimizer.WaitForExit();
+				if (optimizer.ExitCode != 0)
+					throw new Exception("mysqlcheck.exe: Exit-Code " + optimizer.ExitCode);
 				Console.WriteLine("Abgeschlossen. Bitte mysql-Server neu starten! By By.\n");
 			}
 			catch (Exception exception)
 			{
 				// A tool that cannot be started ends the whole run here.
 				Console.WriteLine(exception.Message);
+				Environment.ExitCode = 1;
 			}
 		}
 	}

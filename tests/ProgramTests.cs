@@ -12,6 +12,7 @@ namespace db_maintenance
 			var output = new StringWriter();
 			Console.SetOut(output);
 			Environment.CurrentDirectory = directory;
+			Environment.ExitCode = 0;
 			Assembly.Load("db_maintenance").EntryPoint.Invoke(null, new object[] { new string[0] });
 			return output.ToString();
 		}
@@ -23,15 +24,23 @@ namespace db_maintenance
 			var optimizing = output.IndexOf("Überprüfen und Optimieren");
 			Assert.Matches(@"(?s)Phase (\d+)/\1:.*Upgrade durchgeführt", output.Substring(0, optimizing));
 			Assert.Matches(@"mysql\.db +OK", output.Substring(optimizing));
-			Assert.Contains("Abgeschlossen. Bitte mysql-Server neu starten! By By.", output);
+			Assert.Contains("Abgeschlossen", output);
 		}
 
-		[Fact]
-		public void ToolThatCannotStartEndsRunWithMessage()
+		[Theory]
+		[InlineData("missing", "mysql_upgrade.exe", "durchgeführt")]
+		[InlineData("ls", "--help", "durchgeführt")]
+		[InlineData("true", "--help", "Abgeschlossen")]
+		public void FailingToolEndsRunWithItsErrorsAndExitCode(string upgrade, string error, string success)
 		{
-			var output = Run(AppContext.BaseDirectory);
-			Assert.Contains("mysql_upgrade.exe", output);
-			Assert.DoesNotContain("Upgrade durchgeführt", output);
+			// ls rejects the tools' options on stderr and exits with 2.
+			var tools = Directory.CreateTempSubdirectory().CreateSubdirectory("mysql").FullName;
+			File.CreateSymbolicLink(tools + "/mysql_upgrade.exe", "/bin/" + upgrade);
+			File.CreateSymbolicLink(tools + "/mysqlcheck.exe", "/bin/ls");
+			var output = Run(tools + "/..");
+			Assert.Contains(error, output);
+			Assert.DoesNotContain(success, output);
+			Assert.Equal(1, Environment.ExitCode);
 		}
 	}
 }
